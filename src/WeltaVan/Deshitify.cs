@@ -1,0 +1,12 @@
+namespace WeltaVan
+{
+    class Deshitify
+    {
+        /// <summary>
+        /// Empty initializer, called on enable alongside the stats hooks.
+        /// </summary>
+        public static void Init()
+        {
+        }
+    }
+}
