@@ -23,7 +23,7 @@ public class SlugcatStats
     public int throwingSkill;
 }
 
-// The paid expansion (More Slugcats) is off unless a test's own call turns it on.
+// The paid expansion (MSC) is off unless a test's own call turns it on.
 public static class ModManager { public static bool MSC; }
 
 public enum SoundID { Bro_Digestion_Init, Slugcat_Normal_Jump, Slugcat_Wall_Jump }
