@@ -202,7 +202,7 @@ public class PluginTests
             Assert.Equal(0, seedCob.spawnedFoods);
             seedCob.freezingCounter = 0.9f;
             seedCob.HitByWeapon(new Weapon());
-            Assert.Equal(new[] { 1, 1 }, new[] { seedCob.spawnedFoods, seedCob.hits });
+            Assert.Equal(new[] { 1, 3 }, new[] { seedCob.spawnedFoods, seedCob.hits });
         });
     }
 

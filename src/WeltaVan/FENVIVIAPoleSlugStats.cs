@@ -112,11 +112,12 @@ namespace WeltaVan
                 }
                 else
                 {
-                    // These two thrower classes get neither the allergy food spawn nor the
-                    // original hit.
+                    // These two thrower classes get the original hit instead of the allergy food
+                    // spawn.
                     if (weapon.thrownBy != null && weapon.thrownBy is Player && ((weapon.thrownBy as Player).slugcatStats.name == MoreSlugcatsEnums.SlugcatStatsName.Spear || (weapon.thrownBy as Player).SlugCatClass == MoreSlugcatsEnums.SlugcatStatsName.Saint))
                     {
                         //this should let The Spear and Saint take the seeds without triggering the allergy.
+                        orig(self, weapon);
                         return;
                     }
                     self.spawnUtilityFoods();
