@@ -129,17 +129,17 @@ namespace WeltaVan
             }
         }
         /// <summary>
-        /// Replaces the wall jump for this character; num scales all impulses, e.g. exhausted at
-        /// aerobic level 1 halves them to 0.5.
+        /// Replaces the wall jump for this character; jumpStrength scales all impulses, e.g. exhausted
+        /// at aerobic level 1 halves them to 0.5.
         /// </summary>
         private static void ClimbWallsWithJump(On.Player.orig_WallJump orig, Player self, int direction)
         {
             if (self.slugcatStats.name.value == "WeltaVan")
             {
-                float num = 1f;
+                float jumpStrength = 1f;
                 if (self.exhausted)
                 {
-                    num *= 1f - 0.5f * self.aerobicLevel;
+                    jumpStrength *= 1f - 0.5f * self.aerobicLevel;
                 }
                 // Standing on solid ground, in water, or pressing into a one-tile ledge gives a
                 // short upward hop instead of a kick off the wall.
@@ -149,23 +149,23 @@ namespace WeltaVan
                     // becomes 5.6 upward speed.
                     if (self.bodyChunks[1].ContactPoint.y > -1 && self.bodyChunks[0].ContactPoint.y > -1 && self.Submersion == 0f)
                     {
-                        num *= 0.7f;
+                        jumpStrength *= 0.7f;
                     }
-                    self.bodyChunks[0].vel.y = 8f * num;
-                    self.bodyChunks[1].vel.y = 7f * num;
-                    self.bodyChunks[0].pos.y += 10f * Mathf.Min(1f, num);
-                    self.bodyChunks[1].pos.y += 10f * Mathf.Min(1f, num);
+                    self.bodyChunks[0].vel.y = 8f * jumpStrength;
+                    self.bodyChunks[1].vel.y = 7f * jumpStrength;
+                    self.bodyChunks[0].pos.y += 10f * Mathf.Min(1f, jumpStrength);
+                    self.bodyChunks[1].pos.y += 10f * Mathf.Min(1f, jumpStrength);
                     self.room.PlaySound(SoundID.Slugcat_Normal_Jump, self.mainBodyChunk, false, 1f, 1f);
                     self.jumpBoost = 0f;
                 }
                 else
                 {
-                    self.bodyChunks[0].vel.y = 12f * num;
-                    self.bodyChunks[1].vel.y = 11f * num;
-                    // Horizontal push is tiny (1/7 per unit num), so the jump is mostly vertical
-                    // and lets the character climb the wall.
-                    self.bodyChunks[0].vel.x = num / 7f * (float)direction;
-                    self.bodyChunks[1].vel.x = num / 7f * (float)direction;
+                    self.bodyChunks[0].vel.y = 12f * jumpStrength;
+                    self.bodyChunks[1].vel.y = 11f * jumpStrength;
+                    // Horizontal push is tiny (1/7 per unit jumpStrength), so the jump is mostly
+                    // vertical and lets the character climb the wall.
+                    self.bodyChunks[0].vel.x = jumpStrength / 7f * (float)direction;
+                    self.bodyChunks[1].vel.x = jumpStrength / 7f * (float)direction;
                     self.room.PlaySound(SoundID.Slugcat_Wall_Jump, self.mainBodyChunk, false, 1f, 1f);
                     self.standing = true;
                     self.jumpBoost = 0f;
