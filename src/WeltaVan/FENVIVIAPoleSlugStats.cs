@@ -164,8 +164,8 @@ namespace WeltaVan
                     self.bodyChunks[1].vel.y = 11f * jumpStrength;
                     // Horizontal push is tiny (1/7 per unit jumpStrength), so the jump is mostly
                     // vertical and lets the character climb the wall.
-                    self.bodyChunks[0].vel.x = jumpStrength / 7f * (float)direction;
-                    self.bodyChunks[1].vel.x = jumpStrength / 7f * (float)direction;
+                    self.bodyChunks[0].vel.x = jumpStrength / 7f * direction;
+                    self.bodyChunks[1].vel.x = jumpStrength / 7f * direction;
                     self.room.PlaySound(SoundID.Slugcat_Wall_Jump, self.mainBodyChunk, false, 1f, 1f);
                     self.standing = true;
                     self.jumpBoost = 0f;
@@ -227,23 +227,23 @@ namespace WeltaVan
                 }
                 if (self.bodyChunks[0].ContactPoint.y < 0)
                 {
-                    self.upperBodyFramesOnGround = self.upperBodyFramesOnGround + 1;
+                    self.upperBodyFramesOnGround++;
                     self.upperBodyFramesOffGround = 0;
                 }
                 else
                 {
                     self.upperBodyFramesOnGround = 0;
-                    self.upperBodyFramesOffGround = self.upperBodyFramesOffGround + 1;
+                    self.upperBodyFramesOffGround++;
                 }
                 if (self.bodyChunks[1].ContactPoint.y < 0)
                 {
-                    self.lowerBodyFramesOnGround = self.lowerBodyFramesOnGround + 1;
+                    self.lowerBodyFramesOnGround++;
                     self.lowerBodyFramesOffGround = 0;
                 }
                 else
                 {
                     self.lowerBodyFramesOnGround = 0;
-                    self.lowerBodyFramesOffGround = self.lowerBodyFramesOffGround + 1;
+                    self.lowerBodyFramesOffGround++;
                 }
                 // Pressing into the touched wall arms a wall jump away from it for 15 frames.
                 if (self.input[0].x != 0 && self.input[0].x == self.bodyChunks[0].ContactPoint.x)
@@ -259,7 +259,7 @@ namespace WeltaVan
                 }
                 // Jumping stays allowed every frame while clinging.
                 self.canJump = 1;
-                self.bodyChunks[1].vel.y = self.bodyChunks[1].vel.y + self.bodyChunks[1].submersion * self.EffectiveRoomGravity;
+                self.bodyChunks[1].vel.y += self.bodyChunks[1].submersion * self.EffectiveRoomGravity;
             }
             else
                 orig(self);
